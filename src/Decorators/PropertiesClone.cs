@@ -1,0 +1,47 @@
+using System.Linq;
+using ZwSoft.ZwCAD.DatabaseServices;
+
+namespace ZWLibrary.Decorators
+{
+    public class PropertiesClone
+    {
+        /// <summary>
+        /// Copies the display settings of from onto to. Does nothing when either is null, so
+        /// callers need not check.
+        /// </summary>
+        public static void Format(Entity to, Entity from)
+        {
+            if (from == null) return;
+            if (to == null) return;
+
+            to.SetPropertiesFrom(from);
+
+            // These are assigned again after SetPropertiesFrom so that these four values always
+            // match the source.
+            to.Linetype = from.Linetype;
+            to.Color = from.Color;
+            to.LineWeight = from.LineWeight;
+            to.Transparency = from.Transparency;
+        }
+
+        public static void Format(Polyline to, Polyline from)
+        {
+            // Runs the common entity copy first, then the polyline width and linetype generation.
+            Format((Entity)to, (Entity)from);
+
+            to.ConstantWidth = from.ConstantWidth;
+            to.Plinegen = from.Plinegen;
+        }
+
+        public static void Format(Hatch to, Hatch from)
+        {
+            Format((Entity)to, (Entity)from);
+            to.PatternScale = from.PatternScale;
+            to.PatternAngle = from.PatternAngle;
+            to.PatternDouble = from.PatternDouble;
+            // Always applies the name as a predefined pattern, whatever pattern type the source
+            // uses.
+            to.SetHatchPattern(HatchPatternType.PreDefined, from.PatternName);
+        }
+    }
+}
