@@ -1,4 +1,3 @@
-using Library.EntityTools;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.DatabaseServices;

@@ -5,6 +5,7 @@ using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.EditorInput;
 using ZwSoft.ZwCAD.Geometry;
 using Library;
+using Core = ZwSoft.ZwCAD.ApplicationServices.Core;
 
 namespace ZWLibrary
 {

@@ -5,6 +5,7 @@ using ZwSoft.ZwCAD.Colors;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.Runtime;
+using Core = ZwSoft.ZwCAD.ApplicationServices.Core;
 
 namespace ZWLibrary
 {

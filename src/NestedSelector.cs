@@ -1,9 +1,7 @@
 using System;
-using Library.EntityTools;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
 using Library;
-using Library.entity;
 using ZwSoft.ZwCAD.EditorInput;
 using Core = ZwSoft.ZwCAD.ApplicationServices.Core;
 

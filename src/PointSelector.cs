@@ -1,11 +1,9 @@
-using Library.EntityTools;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Runtime;
 using ZwSoft.ZwCAD.EditorInput;
 using Library;
-using Library.entity;
 using Core = ZwSoft.ZwCAD.ApplicationServices.Core;
 
 

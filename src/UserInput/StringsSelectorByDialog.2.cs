@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace ZWLibrary.UserInput
 {
-    public class StringsSelectorByDialog : IStringsSelector
+    public partial class StringsSelectorByDialog : IStringsSelector
     {
         private ITextProvider _texts;
         private string _header;

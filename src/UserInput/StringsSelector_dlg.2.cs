@@ -1,6 +1,7 @@
 using Library;
 using System.Collections.Generic;
 using System.Drawing;
+using Point = System.Drawing.Point;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -10,7 +11,7 @@ namespace ZWLibrary.UserInput
     /// Two-list picker: items move between allTexts_list and Selected_list, and the order in
     /// Selected_list is the order returned.
     /// </summary>
-    public class StringsSelector_dlg : Form
+    public partial class StringsSelector_dlg : Form
     {
 
         private ITextProvider _texts;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
+using Point = System.Drawing.Point;
 using Library;
 using System.Drawing.Drawing2D;
 using System.Security.Cryptography;
@@ -12,7 +13,7 @@ namespace ZWLibrary.UserInput
   /// Lists the items alphabetically with OK and Cancel buttons. The items are drawn by hand and
   /// cannot be selected.
   /// </summary>
-  public class StringsSelector_dlg : Form
+  public partial class StringsSelector_dlg : Form
   {
     private ListBox lb_items;
     private List<string> _items;

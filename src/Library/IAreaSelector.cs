@@ -1,0 +1,8 @@
+namespace Library
+{
+    public interface IAreaSelector
+    {
+        void Select();
+        BBox Selected();
+    }
+}

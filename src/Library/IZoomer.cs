@@ -1,0 +1,7 @@
+namespace Library
+{
+    public interface IZoomer
+    {
+        void Zoom(BBox bbox);
+    }
+}

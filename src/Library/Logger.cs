@@ -1,0 +1,7 @@
+namespace Library
+{
+    public interface Logger
+    {
+        void Print(string message);
+    }
+}

@@ -1,0 +1,99 @@
+// ZWCAD stand-in: the plain text-measuring rule (no fonts here) and small geometry helpers shared by the entities.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ZwSoft.ZwCAD.Geometry;
+
+namespace ZwSoft.ZwCAD.DatabaseServices
+{
+    internal static class TextMetrics
+    {
+        internal const double CharWidth = 0.6, LineSpacing = 1.5, DefaultHeight = 2.5;
+        static readonly Regex codes = new Regex(@"\\[ACcFfHhQqTtWwSp][^;]*;|\\[LlOoKk]|[{}]");
+
+        // Lines of a text after removing inline format codes; "\P" and new lines break lines.
+        internal static List<string> Lines(string text)
+        {
+            var plain = codes.Replace(text ?? "", "").Replace("\\~", " ");
+            return plain.Replace("\r", "").Split(new[] { "\\P", "\n" }, StringSplitOptions.None).ToList();
+        }
+
+        // Lines wrapped at the given width (0 or less: no wrapping), breaking at spaces where possible.
+        internal static List<string> Wrap(string text, double height, double width)
+        {
+            var lines = Lines(text);
+            if (width <= 0 || height <= 0) return lines;
+            int max = Math.Max(1, (int)Math.Floor(width / (CharWidth * height) + 1e-9));
+            var res = new List<string>();
+            foreach (var line in lines)
+            {
+                var rest = line;
+                while (rest.Length > max)
+                {
+                    int cut = rest.LastIndexOf(' ', max);
+                    if (cut <= 0) cut = max;
+                    res.Add(rest.Substring(0, cut).TrimEnd());
+                    rest = rest.Substring(cut).TrimStart();
+                }
+                res.Add(rest);
+            }
+            return res;
+        }
+
+        internal static double Width(IEnumerable<string> lines, double height) => CharWidth * height * lines.Select(l => l.Length).DefaultIfEmpty(0).Max();
+        internal static double Height(int lines, double height) => lines <= 0 ? 0 : height + (lines - 1) * LineSpacing * height;
+    }
+
+    internal static class EntityMath
+    {
+        internal static Vector3d Dir(double angle) => new Vector3d(Math.Cos(angle), Math.Sin(angle), 0);
+        internal static double AngleOf(Vector3d v) => Math.Atan2(v.Y, v.X);
+        // The point reached from p by dx along the direction of angle and dy across it.
+        internal static Point3d Offset(Point3d p, double angle, double dx, double dy)
+        {
+            double c = Math.Cos(angle), s = Math.Sin(angle);
+            return new Point3d(p.X + c * dx - s * dy, p.Y + s * dx + c * dy, p.Z);
+        }
+        internal static Extents3d Box(IEnumerable<Point3d> points)
+        {
+            var e = new Extents3d();
+            foreach (var p in points) e.AddPoint(p);
+            return e;
+        }
+        internal static Extents3d NonEmpty(Extents3d e, bool any)
+        {
+            if (!any) throw new ZwSoft.ZwCAD.Runtime.Exception(ZwSoft.ZwCAD.Runtime.ErrorStatus.InvalidExtents);
+            return e;
+        }
+        // Scaling about the origin by the three factors.
+        internal static Matrix3d Scaling(Scale3d s)
+        {
+            if (s.X == s.Y && s.Y == s.Z) return Matrix3d.Scaling(s.X, Point3d.Origin);
+            return FromRows(new double[] { s.X, 0, 0, 0, 0, s.Y, 0, 0, 0, 0, s.Z, 0, 0, 0, 0, 1 });
+        }
+        // A matrix from 16 row-major values (p' = M p). Matrix3d keeps a double[16] or 16 double fields (CONTRACT.md).
+        static Matrix3d FromRows(double[] a)
+        {
+            var probe = Flat(Matrix3d.Displacement(new Vector3d(1, 2, 3)));
+            var v = (double[])a.Clone();
+            if (probe[12] == 1 && probe[3] != 1) for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) v[r * 4 + c] = a[c * 4 + r];
+            object box = Matrix3d.Identity;
+            var fs = Fields();
+            if (fs.Length == 1) fs[0].SetValue(box, v);
+            else for (int i = 0; i < 16; i++) fs[i].SetValue(box, v[i]);
+            return (Matrix3d)box;
+        }
+        static double[] Flat(Matrix3d m)
+        {
+            var fs = Fields();
+            return fs.Length == 1 ? (double[])((double[])fs[0].GetValue(m)).Clone() : fs.Select(f => (double)f.GetValue(m)).ToArray();
+        }
+        static System.Reflection.FieldInfo[] Fields()
+        {
+            var all = typeof(Matrix3d).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var arr = all.Where(f => f.FieldType == typeof(double[])).ToArray();
+            return arr.Length == 1 ? arr : all.Where(f => f.FieldType == typeof(double)).OrderBy(f => f.MetadataToken).ToArray();
+        }
+    }
+}
