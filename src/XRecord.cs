@@ -53,9 +53,8 @@ namespace ZWLibrary
                 Xrecord xRecord;
                 if (!dict.Contains(key))
                 {
-                    // A new record starts with one empty text entry, so Read returns an empty
-                    // string before the appended pieces.
-                    ResultBuffer res = new ResultBuffer(new TypedValue((int)DxfCode.Text, ""));
+                    // A new record starts empty, so Read returns only the appended pieces.
+                    ResultBuffer res = new ResultBuffer();
                     xRecord = new Xrecord();
                     xRecord.Data = res;
                     dict.SetAt(key, xRecord);
