@@ -70,30 +70,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal static Matrix3d Scaling(Scale3d s)
         {
             if (s.X == s.Y && s.Y == s.Z) return Matrix3d.Scaling(s.X, Point3d.Origin);
-            return FromRows(new double[] { s.X, 0, 0, 0, 0, s.Y, 0, 0, 0, 0, s.Z, 0, 0, 0, 0, 1 });
-        }
-        // A matrix from 16 row-major values (p' = M p). Matrix3d keeps a double[16] or 16 double fields (CONTRACT.md).
-        static Matrix3d FromRows(double[] a)
-        {
-            var probe = Flat(Matrix3d.Displacement(new Vector3d(1, 2, 3)));
-            var v = (double[])a.Clone();
-            if (probe[12] == 1 && probe[3] != 1) for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) v[r * 4 + c] = a[c * 4 + r];
-            object box = Matrix3d.Identity;
-            var fs = Fields();
-            if (fs.Length == 1) fs[0].SetValue(box, v);
-            else for (int i = 0; i < 16; i++) fs[i].SetValue(box, v[i]);
-            return (Matrix3d)box;
-        }
-        static double[] Flat(Matrix3d m)
-        {
-            var fs = Fields();
-            return fs.Length == 1 ? (double[])((double[])fs[0].GetValue(m)).Clone() : fs.Select(f => (double)f.GetValue(m)).ToArray();
-        }
-        static System.Reflection.FieldInfo[] Fields()
-        {
-            var all = typeof(Matrix3d).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            var arr = all.Where(f => f.FieldType == typeof(double[])).ToArray();
-            return arr.Length == 1 ? arr : all.Where(f => f.FieldType == typeof(double)).OrderBy(f => f.MetadataToken).ToArray();
+            return new Matrix3d(new double[] { s.X, 0, 0, 0, 0, s.Y, 0, 0, 0, 0, s.Z, 0, 0, 0, 0, 1 });
         }
     }
 }

@@ -7,7 +7,7 @@ namespace ZwSoft.ZwCAD.Geometry
     {
         static readonly double[] Id = { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
         readonly double[] _m;
-        Matrix3d(double[] m) { _m = m; }
+        public Matrix3d(double[] data) { _m = (double[])data.Clone(); }
         double[] M => _m ?? Id;
 
         public static Matrix3d Identity => new Matrix3d(Id);
