@@ -20,7 +20,7 @@ namespace ZWLibrary
     {
       _opt = new PromptEntityOptions(prompt);
       _opt.SetRejectMessage(rejectedMessage);
-      _opt.AddAllowedClass(typeof(Curve), true);
+      _opt.AddAllowedClass(typeof(Curve), false);
     }
 
     public ErrorStatus Evaluate()

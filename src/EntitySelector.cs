@@ -20,7 +20,7 @@ namespace ZWLibrary
       _opt = new PromptEntityOptions(prompt);
       // The reject message must be set before AddAllowedClass is called.
       _opt.SetRejectMessage(rejectedMessage);
-      _opt.AddAllowedClass(typeof(Entity), true);
+      _opt.AddAllowedClass(typeof(Entity), false);
     }
 
     /// <summary>
