@@ -135,7 +135,7 @@ namespace ZWLibrary.UserInput
 
         private void down_btn_Click(object sender, System.EventArgs e)
         {
-            for (int i = 0; i < Selected_list.SelectedItems.Count; i++)
+            for (int i = Selected_list.SelectedItems.Count - 1; i >= 0; i--)
             {
                 ListViewItem item = Selected_list.SelectedItems[i];
                 int index = item.Index;
