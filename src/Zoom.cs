@@ -120,7 +120,7 @@ namespace ZWLibrary
 
             // The trailing space ends the command input; the command runs asynchronously after
             // this method returns.
-            string cmd = "_ZOOM _S " + factor.ToString(formatInfo) + "x ";
+            string cmd = "_ZOOM _S " + factor.ToString("N", formatInfo) + "x ";
             Document doc = Application.DocumentManager.MdiActiveDocument;
             doc.SendStringToExecute(cmd, true, false, true);
         }
@@ -140,8 +140,8 @@ namespace ZWLibrary
             // The two trailing spaces answer the centre-point prompt and accept the default
             // magnification.
             string cmd = "_ZOOM _c " +
-                         center.X.ToString(formatInfo) + "," +
-                         center.Y.ToString(formatInfo) + "  ";
+                         center.X.ToString("N", formatInfo) + "," +
+                         center.Y.ToString("N", formatInfo) + "  ";
 
             Document doc = Application.DocumentManager.MdiActiveDocument;
             doc.SendStringToExecute(cmd, true, false, true);
