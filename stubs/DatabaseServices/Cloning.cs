@@ -130,6 +130,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             {
                 foreach (var id in tb.EntityIds) id.Target.Erase();
                 tb.Origin = sb.Origin;
+                tb._dynamicProps = new List<KeyValuePair<string, object>>(sb._dynamicProps);
+                tb._smartProps = new List<KeyValuePair<string, object>>(sb._smartProps);
                 Map.Add(sb.ObjectId, tb.ObjectId);
                 foreach (var id in sb.EntityIds) CloneInto(id.Target, tb);
             }

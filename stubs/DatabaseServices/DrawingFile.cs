@@ -10,6 +10,8 @@
 //   LINE <start> <end>
 //   PLINE [CLOSED] [ELEV=<z>] <vertex> ...  a polyline; vertex: x,y[,bulge[,startWidth[,endWidth]]]
 //   ATTDEF <tag> <position> <height> [<default text>] [CONSTANT] [ROT=<deg>]
+//   DYNPROP <name> <value>                  in a block: a dynamic property with its default value (a number, or
+//   FLEXIPROP <name> <value>                else text), or a flexi one; every reference of the block gets them
 //   MTEXT <location> <height> <contents> [ROT=<deg>] [WIDTH=<width>]
 //   INSERT <block> <position> [SCALE=<s> | SCALE=<sx,sy,sz>] [ROT=<deg>] [@<TAG>=<value> ...]
 //                                           a block reference; it gets an attribute for each non-constant ATTDEF of
@@ -115,6 +117,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             var bt = _db.BlockTable;
             var ms = _db.ModelSpaceRecord;
             bool inStyle = false;
+            BlockTableRecord block = null;
             foreach (var r in _recs)
             {
                 _line = r.Line;
@@ -125,7 +128,15 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                     var name = Arg(r, 1);
                     SymbolUtilityServices.ValidateSymbolName(name, false);
                     if (bt.Has(name)) throw Bad("block " + name + " defined twice");
-                    bt.Add(new BlockTableRecord { Name = name, Origin = r.Toks.Count > 2 ? Point(r.Toks[2].Text) : Point3d.Origin });
+                    bt.Add(block = new BlockTableRecord { Name = name, Origin = r.Toks.Count > 2 ? Point(r.Toks[2].Text) : Point3d.Origin });
+                }
+                else if (r.Kw == "ENDBLOCK") block = null;
+                else if (r.Kw == "DYNPROP" || r.Kw == "FLEXIPROP")
+                {
+                    if (block == null) throw Bad(r.Kw + " outside a block");
+                    var v = Arg(r, 2);
+                    var prop = new KeyValuePair<string, object>(Arg(r, 1), double.TryParse(v, NumberStyles.Float, Inv, out var d) ? (object)d : v);
+                    (r.Kw == "DYNPROP" ? block._dynamicProps : block._smartProps).Add(prop);
                 }
                 else if (r.Kw == "LAYER") Layer(Arg(r, 1));
                 else if (r.Kw == "TEXTSTYLE")
@@ -155,7 +166,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                 }
                 switch (r.Kw)
                 {
-                    case "LAYER": case "TEXTSTYLE": break;
+                    case "LAYER": case "TEXTSTYLE": case "DYNPROP": case "FLEXIPROP": break;
                     case "BLOCK":
                         if (cur != ms) throw Bad("BLOCK inside a block");
                         cur = (BlockTableRecord)bt[Arg(r, 1)].Target;

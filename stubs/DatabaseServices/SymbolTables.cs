@@ -104,6 +104,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public static string PaperSpace => "*Paper_Space";
 
         internal List<ObjectId> _entities = new List<ObjectId>();
+        // Dynamic and flexi (smart) properties with their default values; each new reference of the block gets them.
+        internal List<KeyValuePair<string, object>> _dynamicProps = new List<KeyValuePair<string, object>>(), _smartProps = new List<KeyValuePair<string, object>>();
         Point3d _origin;
 
         public Point3d Origin { get => _origin; set => _origin = value; }

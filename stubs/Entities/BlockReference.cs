@@ -14,7 +14,11 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         List<KeyValuePair<string, object>> dynamicProps = new List<KeyValuePair<string, object>>();
         List<KeyValuePair<string, object>> smartProps = new List<KeyValuePair<string, object>>();
 
-        public BlockReference(Point3d position, ObjectId blockTableRecord) { Position = position; blockId = blockTableRecord; }
+        public BlockReference(Point3d position, ObjectId blockTableRecord)
+        {
+            Position = position; blockId = blockTableRecord;
+            if (Definition != null) { dynamicProps.AddRange(Definition._dynamicProps); smartProps.AddRange(Definition._smartProps); }
+        }
 
         public Point3d Position { get; set; }
         public Scale3d ScaleFactors { get; set; } = new Scale3d(1, 1, 1);
