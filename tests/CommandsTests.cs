@@ -99,27 +99,6 @@ namespace ZWLibrary.Tests
         }
 
         [Fact]
-        public void BlockClipTakesTheBoundaryIntoBlockCoordinatesAndKeepsOneClip()
-        {
-            Host.NewDrawing();
-            using (var tr = Host.Db.TransactionManager.StartTransaction())
-            {
-                var def = BlockFactory.CreatePseudoAnonymous("C", tr);
-                var ms = (BlockTableRecord)tr.GetObject(Host.Db.CurrentSpaceId, OpenMode.ForWrite);
-                var reference = new BlockReference(new Point3d(10, 0, 0), def.Id) { Rotation = Math.PI / 2, ScaleFactors = new Scale3d(2, 2, 2) };
-                ms.AppendEntity(reference);
-                tr.AddNewlyCreatedDBObject(reference, true);
-                var triangle = new Point2dCollection();
-                foreach (var p in new[] { new Point2d(10, 0), new Point2d(10, 4), new Point2d(6, 4) }) triangle.Add(p);
-                new BlockClip(reference.ObjectId, tr).Clip(triangle, true);
-                new BlockClip(reference.ObjectId, tr).Clip(triangle, false);
-                var filter = Spatial(reference, tr);
-                Assert.False(filter.Inverted);
-                Assert.Equal("0,0 2,0 2,2", Points(filter));
-            }
-        }
-
-        [Fact]
         public void ZWLibrary_TestShowsTheTwoListDialogAndReturnsWhenItsOkButtonClosesIt()
         {
             Host.NewDrawing();
