@@ -103,6 +103,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             {
                 if (value == _name) return;
                 if (string.IsNullOrEmpty(value)) throw new Runtime.Exception(ErrorStatus.InvalidInput);
+                SymbolUtilityServices.ValidateSymbolName(value.TrimStart('*'), false);
                 if (OwnerId.Target is DBDictionary d && d.Contains(ObjectId)) d.Rename(ObjectId, value);
                 Touch();
                 _name = value;
