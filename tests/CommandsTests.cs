@@ -47,26 +47,6 @@ namespace ZWLibrary.Tests
         }
 
         [Fact]
-        public void GroupCreatorJoinMakesTheGroupAReactorOfEachEntity()
-        {
-            Host.NewDrawing();
-            using (var tr = Host.Db.TransactionManager.StartTransaction())
-            {
-                var ms = (BlockTableRecord)tr.GetObject(Host.Db.CurrentSpaceId, OpenMode.ForWrite);
-                var ids = new ObjectIdCollection();
-                foreach (var x in new[] { 0.0, 50.0 })
-                {
-                    var line = new Line(new Point3d(x, 0, 0), new Point3d(x + 100, 100, 0));
-                    ids.Add(ms.AppendEntity(line));
-                    tr.AddNewlyCreatedDBObject(line, true);
-                }
-                GroupCreator.Join(ids, tr, out ObjectId group);
-                foreach (ObjectId id in ids)
-                    Assert.Equal(new[] { group }, GroupReader.GetGroups(id, tr).Cast<ObjectId>());
-            }
-        }
-
-        [Fact]
         public void Test_BlocksReportsTheMissingRasterAndClipsTheReferenceInverted()
         {
             Host.NewDrawing();

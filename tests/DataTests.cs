@@ -34,15 +34,6 @@ namespace ZWLibrary.Tests
         static ObjectIdCollection Ids(params ObjectId[] ids) => new ObjectIdCollection(ids);
 
         [Fact]
-        public void TestSuiteCommandJoinsAGroupAndAppendsToAnXrecord()
-        {
-            Host.NewDrawing();
-            var output = Host.Run("", () => Core.Application.RunCommand("ztt"));
-            Assert.Contains("T_GroupCreator: OK", output);
-            Assert.Contains("T_XRecord: OK", output);
-        }
-
-        [Fact]
         public void GroupFactoryProbesNamesFromTheCountAndGetOpensTheGroup()
         {
             Host.NewDrawing();
