@@ -128,8 +128,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public bool HasAttributeDefinitions => EntityIds.Any(id => id.Target is AttributeDefinition);
 
-        public bool IsAnonymous => Name.StartsWith("*") && !IsLayout;
-
         internal bool IsLayout =>
             Name.StartsWith(ModelSpace, StringComparison.OrdinalIgnoreCase) || Name.StartsWith(PaperSpace, StringComparison.OrdinalIgnoreCase);
 

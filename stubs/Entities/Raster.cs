@@ -56,7 +56,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal List<ObjectId> images = new List<ObjectId>();
 
         public string SourceFileName { get; set; } = "";
-        public bool IsLoaded { get; private set; }
         // Pixel size of the image, known after Load.
         public Vector2d Size { get; private set; }
 
@@ -64,7 +63,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         {
             if (string.IsNullOrEmpty(SourceFileName) || !File.Exists(SourceFileName)) throw new Runtime.Exception(ErrorStatus.FileNotFound);
             using (var img = System.Drawing.Image.FromFile(SourceFileName)) Size = new Vector2d(img.Width, img.Height);
-            IsLoaded = true;
         }
 
         public static ObjectId GetImageDictionary(Database database)

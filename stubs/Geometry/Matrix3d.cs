@@ -45,12 +45,6 @@ namespace ZwSoft.ZwCAD.Geometry
             return Affine(ax.X, ay.X, n.X, ax.Y, ay.Y, n.Y, ax.Z, ay.Z, n.Z, 0, 0, 0);
         }
 
-        public static Matrix3d WorldToPlane(Vector3d normal)
-        {
-            Frame(normal, out var ax, out var ay, out var n);
-            return Affine(ax.X, ax.Y, ax.Z, ay.X, ay.Y, ay.Z, n.X, n.Y, n.Z, 0, 0, 0);
-        }
-
         public static Matrix3d operator *(Matrix3d left, Matrix3d right)
         {
             double[] a = left.M, b = right.M, r = new double[16];
