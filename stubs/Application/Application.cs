@@ -57,9 +57,10 @@ namespace ZwSoft.ZwCAD.ApplicationServices.Core
             foreach (Type t in types)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
-                    foreach (CustomAttributeData a in m.GetCustomAttributesData())
-                        if (a.AttributeType == typeof(CommandMethodAttribute) && a.ConstructorArguments.Count > 0 && m.GetParameters().Length == 0)
-                            commands[(string)a.ConstructorArguments[0].Value] = m;
+                {
+                    var command = m.GetCustomAttribute<CommandMethodAttribute>();
+                    if (command != null && m.GetParameters().Length == 0) commands[command.GlobalName] = m;
+                }
                 if (typeof(IExtensionApplication).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
                     apps.Add((IExtensionApplication)Activator.CreateInstance(t));
             }
@@ -118,8 +119,5 @@ namespace ZwSoft.ZwCAD.ApplicationServices
     {
         public static DocumentCollection DocumentManager => Core.Application.DocumentManager;
         public static object GetSystemVariable(string name) { return Core.Application.GetSystemVariable(name); }
-        public static void SetSystemVariable(string name, object value) { Core.Application.SetSystemVariable(name, value); }
-        public static IExtensionApplication[] LoadPlugin(System.Reflection.Assembly assembly) { return Core.Application.LoadPlugin(assembly); }
-        public static bool RunCommand(string name) { return Core.Application.RunCommand(name); }
     }
 }

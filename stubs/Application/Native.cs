@@ -18,8 +18,6 @@ namespace ZwSoft.ZwCAD.ApplicationServices
             RTLONG = 5010, RTNIL = 5019, RTT = 5021, RTNORM = 5100, RTERROR = -5001;
         // LISP symbols: name -> value (type code, value); names compare without case.
         internal static readonly Dictionary<string, TypedValue> Symbols = new Dictionary<string, TypedValue>(StringComparer.OrdinalIgnoreCase);
-        // Registered help: function name -> (help file, topic).
-        internal static readonly Dictionary<string, KeyValuePair<string, string>> Help = new Dictionary<string, KeyValuePair<string, string>>(StringComparer.OrdinalIgnoreCase);
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)] delegate int FunHelpFn(IntPtr name, IntPtr file, IntPtr topic, int cmd);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)] delegate int PtrFn(IntPtr p);
@@ -59,7 +57,6 @@ namespace ZwSoft.ZwCAD.ApplicationServices
         {
             string n = Utf8(name), f = Utf8(file) ?? "", t = Utf8(topic) ?? "";
             if (string.IsNullOrEmpty(n)) return RTERROR;
-            Help[n] = new KeyValuePair<string, string>(f, t);
             CommandLine.Show("Help", n + " " + CommandLine.Quote(f) + " " + CommandLine.Quote(t));
             return RTNORM;
         }

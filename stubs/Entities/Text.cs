@@ -1,4 +1,4 @@
-// ZWCAD stand-in: text entities (MText, AttributeDefinition, AttributeReference) measured by the plain TextMetrics rule.
+// ZWCAD stand-in: text entities (MText, and DBText with the attribute definition and reference) measured by the plain TextMetrics rule.
 using System;
 using System.Collections.Generic;
 using ZwSoft.ZwCAD.Geometry;
@@ -35,69 +35,58 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
     }
 
-    public class AttributeDefinition : Entity
+    // Single-line text placed at its bottom-left point: the base of the attribute definition and reference.
+    public abstract class DBText : Entity
     {
-        public string Tag { get; set; } = "";
         public string TextString { get; set; } = "";
         public Point3d Position { get; set; }
         public double Height { get; set; } = TextMetrics.DefaultHeight;
         public double WidthFactor { get; set; } = 1;
         public double Rotation { get; set; }
-        public bool Constant { get; set; }
 
-        // A definition shows its tag (a constant one its text).
-        public override Extents3d GeometricExtents => TextBox.Extents(Position, Rotation, Constant ? TextString : Tag, Height, WidthFactor);
-        public override void TransformBy(Matrix3d m)
+        internal virtual string Shown => TextString;
+        public override Extents3d GeometricExtents
         {
-            double r = Rotation, h = Height, w = WidthFactor;
-            Position = TextBox.Transform(m, Position, ref r, ref h, ref w);
-            Rotation = r; Height = h; WidthFactor = w;
+            get
+            {
+                var p = Position;
+                double w = TextMetrics.Width(TextMetrics.Lines(Shown), Height) * WidthFactor;
+                return EntityMath.Box(new[] { p, EntityMath.Offset(p, Rotation, w, 0), EntityMath.Offset(p, Rotation, 0, Height), EntityMath.Offset(p, Rotation, w, Height) });
+            }
+        }
+        public override void TransformBy(Matrix3d m) { Place(m, Position, Rotation, Height, WidthFactor); }
+
+        // Moves the point and turns and scales the text: height follows the text's Y direction, width factor the X/Y ratio.
+        internal void Place(Matrix3d m, Point3d p, double rotation, double height, double widthFactor)
+        {
+            var x = EntityMath.Dir(rotation).TransformBy(m);
+            var y = EntityMath.Dir(rotation + Math.PI / 2).TransformBy(m);
+            double sx = x.Length, sy = y.Length;
+            Rotation = EntityMath.AngleOf(x);
+            Height = sy > 0 ? height * sy : height;
+            WidthFactor = sy > 0 ? widthFactor * sx / sy : widthFactor;
+            Position = p.TransformBy(m);
         }
     }
 
-    public class AttributeReference : Entity
+    public class AttributeDefinition : DBText
     {
         public string Tag { get; set; } = "";
-        public string TextString { get; set; } = "";
-        public Point3d Position { get; set; }
-        public double Height { get; set; } = TextMetrics.DefaultHeight;
-        public double WidthFactor { get; set; } = 1;
-        public double Rotation { get; set; }
+        public bool Constant { get; set; }
+
+        // A definition shows its tag (a constant one its text).
+        internal override string Shown => Constant ? TextString : Tag;
+    }
+
+    public class AttributeReference : DBText
+    {
+        public string Tag { get; set; } = "";
 
         // Tag, text, height, width factor and rotation of the definition, placed by the reference's transform.
         public void SetAttributeFromBlock(AttributeDefinition def, Matrix3d blockTransform)
         {
             Tag = def.Tag; TextString = def.TextString;
-            double r = def.Rotation, h = def.Height, w = def.WidthFactor;
-            Position = TextBox.Transform(blockTransform, def.Position, ref r, ref h, ref w);
-            Rotation = r; Height = h; WidthFactor = w;
-        }
-        public override Extents3d GeometricExtents => TextBox.Extents(Position, Rotation, TextString, Height, WidthFactor);
-        public override void TransformBy(Matrix3d m)
-        {
-            double r = Rotation, h = Height, w = WidthFactor;
-            Position = TextBox.Transform(m, Position, ref r, ref h, ref w);
-            Rotation = r; Height = h; WidthFactor = w;
-        }
-    }
-
-    // Single-line text placed at its bottom-left point.
-    internal static class TextBox
-    {
-        internal static Extents3d Extents(Point3d p, double rot, string text, double height, double widthFactor)
-        {
-            double w = TextMetrics.Width(TextMetrics.Lines(text), height) * widthFactor;
-            return EntityMath.Box(new[] { p, EntityMath.Offset(p, rot, w, 0), EntityMath.Offset(p, rot, 0, height), EntityMath.Offset(p, rot, w, height) });
-        }
-        // Moves the point and turns and scales the text: height follows the text's Y direction, width factor the X/Y ratio.
-        internal static Point3d Transform(Matrix3d m, Point3d p, ref double rot, ref double height, ref double widthFactor)
-        {
-            var x = EntityMath.Dir(rot).TransformBy(m);
-            var y = EntityMath.Dir(rot + Math.PI / 2).TransformBy(m);
-            double sx = x.Length, sy = y.Length;
-            rot = EntityMath.AngleOf(x);
-            if (sy > 0) { height *= sy; widthFactor *= sx / sy; }
-            return p.TransformBy(m);
+            Place(blockTransform, def.Position, def.Rotation, def.Height, def.WidthFactor);
         }
     }
 }
