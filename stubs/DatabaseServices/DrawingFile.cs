@@ -3,8 +3,6 @@
 // Drawing file format: one record a line; blank lines and lines starting with '#' are skipped; tokens are separated
 // by blanks, a token holding blanks (or one that must not be read as an option or flag) is written in double quotes;
 // keywords, options and flags are matched without case; numbers use '.'; a point is x,y or x,y,z; angles are degrees.
-//   LAYER <name>                            a layer (a layer an entity names with LAYER= is made when missing)
-//   TEXTSTYLE <name>                        a text style
 //   BLOCK <name> [<origin>]                 starts a block definition (origin 0,0,0 by default) ...
 //   ENDBLOCK                                ... and ends it; entity records outside a block go to model space
 //   LINE <start> <end>
@@ -16,7 +14,7 @@
 //   INSERT <block> <position> [SCALE=<s> | SCALE=<sx,sy,sz>] [ROT=<deg>] [@<TAG>=<value> ...]
 //                                           a block reference; it gets an attribute for each non-constant ATTDEF of
 //                                           its block, with the @ value given for that tag or the default text
-//   Any entity record may also carry LAYER=<name> COLOR=<index> LINETYPE=<name>.
+//   Any entity record may also carry COLOR=<index>.
 //   MLEADERSTYLE <name>                     starts a multileader style; each line up to ENDMLEADERSTYLE is
 //     <property> <value>                    with a property name of MLeaderStyle: numbers (ArrowSize 3.5),
 //                                           true/false (EnableLanding false), enum names or numbers
@@ -28,7 +26,7 @@
 //   LINE 0,0 0,2000
 //   ATTDEF NUMBER 100,1000 150 D-1
 //   ENDBLOCK
-//   INSERT Door 5000,0 ROT=90 @NUMBER=D-7 LAYER=Doors
+//   INSERT Door 5000,0 ROT=90 @NUMBER=D-7
 //   MLEADERSTYLE Notes
 //   ArrowSize 3.5
 //   ArrowSymbolId Door
@@ -71,7 +69,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         readonly List<Rec> _recs = new List<Rec>();
         int _line;
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        static readonly string[] OptionKeys = { "LAYER", "COLOR", "LINETYPE", "ELEV", "ROT", "SCALE", "WIDTH" };
+        static readonly string[] OptionKeys = { "COLOR", "ELEV", "ROT", "SCALE", "WIDTH" };
 
         internal DrawingReader(Database db, string file, string[] lines)
         {
@@ -138,12 +136,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                     var prop = new KeyValuePair<string, object>(Arg(r, 1), double.TryParse(v, NumberStyles.Float, Inv, out var d) ? (object)d : v);
                     (r.Kw == "DYNPROP" ? block._dynamicProps : block._smartProps).Add(prop);
                 }
-                else if (r.Kw == "LAYER") Layer(Arg(r, 1));
-                else if (r.Kw == "TEXTSTYLE")
-                {
-                    var st = (TextStyleTable)_db.TextStyleTableId.Target;
-                    if (!st.Has(Arg(r, 1))) st.Add(new TextStyleTableRecord { Name = Arg(r, 1) });
-                }
             }
 
             var cur = ms;
@@ -166,7 +158,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                 }
                 switch (r.Kw)
                 {
-                    case "LAYER": case "TEXTSTYLE": case "DYNPROP": case "FLEXIPROP": break;
+                    case "DYNPROP": case "FLEXIPROP": break;
                     case "BLOCK":
                         if (cur != ms) throw Bad("BLOCK inside a block");
                         cur = (BlockTableRecord)bt[Arg(r, 1)].Target;
@@ -240,12 +232,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         Point3d Point(string s) { var n = Numbers(s, 2, 3); return new Point3d(n[0], n[1], n.Length > 2 ? n[2] : 0); }
         static double Deg(double d) => d * Math.PI / 180;
 
-        void Layer(string name)
-        {
-            var lt = (LayerTable)_db.LayerTableId.Target;
-            if (!lt.Has(name)) lt.Add(new LayerTableRecord { Name = name });
-        }
-
         Entity Entity(Rec r, out Dictionary<string, string> atts)
         {
             var o = Options(r, 1, out var p, out var flags, out atts);
@@ -294,9 +280,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                 default: throw Bad("unknown record " + r.Toks[0].Text);
             }
             e.SetDatabaseDefaults();
-            if (o.TryGetValue("LAYER", out var layer)) { Layer(layer); e.Layer = layer; }
             if (o.TryGetValue("COLOR", out var color)) e.ColorIndex = (int)Number(color);
-            if (o.TryGetValue("LINETYPE", out var ltype)) e.Linetype = ltype;
             return e;
         }
 
