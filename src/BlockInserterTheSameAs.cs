@@ -47,9 +47,8 @@ namespace ZWLibrary
 					if (def != null && !def.Constant)
 						using (AttributeReference attr = new AttributeReference())
 						{
-							// The old reference's transform is used; it matches the new one
-							// because position, scale and rotation were copied.
-							attr.SetAttributeFromBlock(def, oldRef.BlockTransform);
+							// The new reference's transform holds the new definition's base point.
+							attr.SetAttributeFromBlock(def, newRef.BlockTransform);
 							attr.TextString = def.TextString;
 							newRef.AttributeCollection.AppendAttribute(attr);
 							_tr.AddNewlyCreatedDBObject(attr, true);

@@ -85,22 +85,20 @@ namespace ZWLibrary
 			var scalFactorX = val / originalScale.X;
 			//treat rotation separately
 			var originalRot = block.Rotation;
-			// Rotation is zeroed while offsets are scaled so the factor applies along the block's
-			// own X axis rather than world X.
-			block.Rotation = 0;
 
 			foreach (ObjectId item in block.AttributeCollection)
 			{
 				var attr = tr.GetObject(item, OpenMode.ForWrite) as AttributeReference;
-				var v = attr.Position - block.Position;
+				// Offsets are turned into the block's own axes while they are scaled, so the factor
+				// applies along the block's X axis rather than world X.
+				var v = (attr.Position - block.Position).RotateBy(-originalRot, Vector3d.ZAxis);
 
 				// The Z offset is dropped, so attributes end up in the insertion point's plane.
-				var newV = new Vector3d(v.X * scalFactorX, v.Y, 0);
+				var newV = new Vector3d(v.X * scalFactorX, v.Y, 0).RotateBy(originalRot, Vector3d.ZAxis);
 				attr.Position = block.Position + newV;
 				var sfX = attr.WidthFactor;
 				attr.WidthFactor = sfX * scalFactorX;
 			}
-			block.Rotation = originalRot;
 		}
 
 		/// <summary>
@@ -115,15 +113,14 @@ namespace ZWLibrary
 			var scalFactorY = val / originalScale.Y;
 			//treat rotation separately
 			var originalRot = block.Rotation;
-			block.Rotation = 0;
 
 			foreach (ObjectId item in block.AttributeCollection)
 			{
 				var attr = tr.GetObject(item, OpenMode.ForWrite) as AttributeReference;
 
-				var v = attr.Position - block.Position;
+				var v = (attr.Position - block.Position).RotateBy(-originalRot, Vector3d.ZAxis);
 
-				var newV = new Vector3d(v.X, v.Y * scalFactorY, 0);
+				var newV = new Vector3d(v.X, v.Y * scalFactorY, 0).RotateBy(originalRot, Vector3d.ZAxis);
 				attr.Position = block.Position + newV;
 				var h = attr.Height;
 				attr.Height = h * scalFactorY;
@@ -134,7 +131,6 @@ namespace ZWLibrary
 				attr.WidthFactor = sfX * (1 / scalFactorY);
 
 			}
-			block.Rotation = originalRot;
 		}
 
 

@@ -63,7 +63,7 @@ namespace ZWLibrary
                 }
 
                 xRecord = tr.GetObject(dict.GetAt(key), OpenMode.ForWrite) as Xrecord;
-                var old = xRecord.Data;
+                var old = xRecord.Data ?? new ResultBuffer();
 
                 // Pieces are appended in order, so joining what Read returns rebuilds v.
                 chunks.ToList().ForEach(s =>

@@ -90,6 +90,9 @@ namespace ZWLibrary.Tests
             Assert.Equal(A(new Scale3d(3, 2, 1), P(3, 7), 1.5, 2.0), A(n.ScaleFactors, a.Position, a.WidthFactor, a.Height));
             n.SetAttribute("number", "N-5", tr);
             Assert.Equal("N-5", n.GetAttribute("Number", tr).TextString);
+            br.SetXScale(4, tr);
+            br.SetYScale(6, tr);
+            Assert.Equal(P(4, 4), Att(br.Id).Position);
             br.SynchronizeAttributesValues(n, tr);
             Assert.Equal(A("N-5", "Door"), A(Att(br.Id).TextString, br.EffectiveName(tr)));
         }
@@ -139,7 +142,7 @@ namespace ZWLibrary.Tests
         [Fact]
         public void InserterTheSameAsReplacesAReference()
         {
-            Open("BLOCK Old\nATTDEF NUMBER 0,1 1 D-1\nDYNPROP W 10\nFLEXIPROP F 0\nENDBLOCK\nBLOCK New\n"
+            Open("BLOCK Old\nATTDEF NUMBER 0,1 1 D-1\nDYNPROP W 10\nFLEXIPROP F 0\nENDBLOCK\nBLOCK New 0,1\n"
                 + "ATTDEF NUMBER 0,2 1 N-0\nDYNPROP L 5\nFLEXIPROP M 0\nENDBLOCK\nINSERT Old 10,0 SCALE=2 ROT=90 @NUMBER=D-7\n");
             Start();
             var old = Get<BlockReference>(Items(Ms)[0]);
@@ -154,7 +157,7 @@ namespace ZWLibrary.Tests
             Assert.Equal(A(Ms, "New", P(10, 0), new Scale3d(2, 2, 2), Math.PI / 2, 25.0, 1.0), A(nr.OwnerId, nr.Name,
                 nr.Position, nr.ScaleFactors, nr.Rotation, nr.DynamicBlockReferencePropertyCollection[0].Value, nr.SmartBlockReferencePropertyCollection[0].Value));
             var a = nr.GetAttribute("NUMBER", tr);
-            Assert.Equal(A("D-7", P(6, 0)), A(a.TextString, a.Position));
+            Assert.Equal(A("D-7", P(8, 0)), A(a.TextString, a.Position));
             Assert.True(g.Has(nr));
             Assert.Equal((ErrorStatus)379, new BlockInserterTheSameAs(Blocks.ByName("New", tr), Ms, tr).Insert());
         }

@@ -241,6 +241,9 @@ namespace ZWLibrary.Tests
                 Assert.True(readsNothing());
                 ((DBDictionary)tr.GetObject(line.ExtensionDictionary, OpenMode.ForWrite)).SetAt("k", new Xrecord());
                 Assert.True(readsNothing());
+                XRecord.Append(line, "k", "first", tr);
+                XRecord.Read(line, "k", tr, out List<string> appended);
+                Assert.Equal(new[] { "first" }, appended);
                 return 0;
             });
         }

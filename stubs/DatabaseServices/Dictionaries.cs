@@ -142,7 +142,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         List<TypedValue> _data;
         public ResultBuffer Data
         {
-            get => _data == null ? null : new ResultBuffer(_data.ToArray());
+            get => _data == null || _data.Count == 0 ? null : new ResultBuffer(_data.ToArray());
             set { Touch(); _data = value == null ? null : new List<TypedValue>(value.Items); }
         }
     }

@@ -20,6 +20,7 @@ namespace ZwSoft.ZwCAD.Geometry
         public double GetAngleTo(Vector3d v) => Math.Atan2(CrossProduct(v).Length, DotProduct(v));
         public Vector3d Negate() => new Vector3d(-X, -Y, -Z);
         public Vector3d TransformBy(Matrix3d m) => m.Transform(this);
+        public Vector3d RotateBy(double angle, Vector3d axis) => TransformBy(Matrix3d.Rotation(angle, axis, Point3d.Origin));
 
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
