@@ -80,9 +80,10 @@ namespace ZWLibrary
                     importingTr.Commit();
                 }
             }
-            // The style is posted even when the name was missing, so a default style with that
-            // name is still written and KeyNotFound is returned.
-            Style.PostMLeaderStyleToDb(db, styleName);
+            // The style is posted only when the name was found, so a missing name leaves the
+            // drawing as it was.
+            if (result == ErrorStatus.OK)
+                Style.PostMLeaderStyleToDb(db, styleName);
 
             return result;
         }

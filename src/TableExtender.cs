@@ -18,9 +18,8 @@ namespace ZWLibrary
             var rowCnt = data.Rows.Count;
             var colCnt = data.Columns.Count;
 
-            // One progress step per written cell; the total counts column 0 too, so it is never
-            // fully reached.
-            ProgressBar pb = new ProgressBar(progressMessage, rowCnt * colCnt);
+            // One progress step per written cell; column 0 is not written.
+            ProgressBar pb = new ProgressBar(progressMessage, rowCnt * (colCnt - 1));
 
             // Inserts column regardless of label existess, updates title changes
             tb.InsertColumns(1, 1, colCnt - 2);

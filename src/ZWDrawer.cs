@@ -163,7 +163,7 @@ namespace ZWLibrary
 				bool flag = entity != null;
 				if (flag)
 				{
-					ZWDrawer.Add(entity, tr, space);
+					ZWDrawer.Add(entity, tr, space?.ObjectId ?? ObjectId.Null);
 					clones.Add(entity.ObjectId);
 				}
 			}

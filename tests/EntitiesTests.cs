@@ -63,9 +63,11 @@ namespace ZWLibrary.Tests
 			Assert.Equal(ms.ObjectId, sp.OwnerId); // the id form of Add
 
 			var ps = PaperSpace(tr);
+			l3.Layer = "Walls";
+			l3.ColorIndex = 1;
 			ZWDrawer.Clone(new ObjectIdCollection(new[] { l3.ObjectId, p1.ObjectId }), out ObjectIdCollection clones, tr, ps);
 			var copies = Ids(clones).Select(id => Open<Entity>(tr, id)).ToArray();
-			Assert.Equal(P(1, 1, 6), Assert.IsType<Line>(copies[0]).EndPoint);
+			Assert.Equal(new object[] { P(1, 1, 6), "Walls", 1 }, new object[] { Assert.IsType<Line>(copies[0]).EndPoint, copies[0].Layer, copies[0].ColorIndex });
 			Assert.IsType<Polyline>(copies[1]);
 			Assert.All(copies, c => Assert.Equal(ps.ObjectId, c.OwnerId));
 		}
@@ -134,6 +136,8 @@ namespace ZWLibrary.Tests
 			h.SetHatchPattern(HatchPatternType.UserDefined, "ANSI31");
 			var h2 = new Hatch();
 			PropertiesClone.Format(h2, h);
+			PropertiesClone.Format(pl, null);
+			PropertiesClone.Format(null, h);
 			Assert.Equal(new object[] { "H", 3.0, "ANSI31" }, new object[] { h2.Layer, h2.PatternScale, h2.PatternName });
 		}
 
@@ -216,7 +220,7 @@ namespace ZWLibrary.Tests
 			Assert.Equal(new object[] { 3.5, false, (short)1 }, new object[] { st.ArrowSize, st.EnableLanding, st.TextColor.ColorIndex });
 			var arrow = Open<BlockTableRecord>(tr, st.ArrowSymbolId);
 			Assert.Equal(new object[] { "Dot", Db, 1 }, new object[] { arrow.Name, arrow.Database, arrow.Cast<ObjectId>().Count() });
-			Assert.NotEqual(3.5, Open<MLeaderStyle>(tr, dict.GetAt("Other")).ArrowSize);
+			Assert.False(dict.Contains("Other"));
 		}
 
 		[Fact]
@@ -232,7 +236,7 @@ namespace ZWLibrary.Tests
 			ZWDrawer.Add(tb, tr);
 			var output = Host.Run("", () => tb.Insert(data, tr, "Writing"));
 			Assert.Contains("\"Writing\"", output);
-			Assert.Contains("4 of", output);
+			Assert.Contains("4 of 0..4", output);
 			Assert.Equal(new[] { 4, 2 }, new[] { tb.Rows.Count, tb.Columns.Count });
 			Assert.Equal(new[] { "Name", "Note", "Door", "a very long comment here", "Window", "x" },
 				from r in new[] { 1, 2, 3 } from c in new[] { 0, 1 } select tb.Cells[r, c].TextString);

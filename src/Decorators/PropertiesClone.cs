@@ -26,6 +26,7 @@ namespace ZWLibrary.Decorators
 
         public static void Format(Polyline to, Polyline from)
         {
+            if (from == null || to == null) return;
             // Runs the common entity copy first, then the polyline width and linetype generation.
             Format((Entity)to, (Entity)from);
 
@@ -35,6 +36,7 @@ namespace ZWLibrary.Decorators
 
         public static void Format(Hatch to, Hatch from)
         {
+            if (from == null || to == null) return;
             Format((Entity)to, (Entity)from);
             to.PatternScale = from.PatternScale;
             to.PatternAngle = from.PatternAngle;
