@@ -85,11 +85,7 @@ namespace ZWLibrary
             }
             return new Extents3d();
         }
-        /// <summary>
-        /// Extents3d is a struct passed by value, so the point is added to a copy and the caller's
-        /// extents are unchanged.
-        /// </summary>
-        public static void AddPoint (this Extents3d ext, Point2d px)
+        public static void AddPoint (this ref Extents3d ext, Point2d px)
         {
             ext.AddPoint(new Point3d(px.X, px.Y, 0));
         }

@@ -25,7 +25,6 @@ namespace ZWLibrary
             {
                 // The latest event args are kept so Display can add text to this tooltip.
                 _e = e;
-                Display("test");
             }
             catch (Exception ex)
             {

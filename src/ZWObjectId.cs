@@ -87,7 +87,7 @@ namespace ZWLibrary
 						if (flag7)
 						{
 							string b = (string)obj;
-							bool flag8 = _id.Handle.Equals(b);
+							bool flag8 = string.Equals(_id.Handle.ToString(), b, StringComparison.OrdinalIgnoreCase);
 							if (flag8)
 							{
 								return true;

@@ -101,6 +101,8 @@ namespace ZWLibrary.Tests
             Assert.True(e.Contains(new Point3d(1, 8, 100)) && e.Contains(new Point3d(4, 2, 0)));
             foreach (var p in new[] { new Point3d(0.9, 5, 5), new Point3d(4.1, 5, 5), new Point3d(2, 1.9, 5), new Point3d(2, 8.1, 5) })
                 Assert.False(e.Contains(p));
+            e.AddPoint(new Point2d(5, 9));
+            AssertBox(1, 2, 5, 9, e);
         }
 
         [Fact]

@@ -194,7 +194,7 @@ namespace ZWLibrary.Tests
                 ed.GetPoint(new PromptPointOptions(""));
                 tip.Display("more");
             });
-            Assert.Equal(new[] { "[Tooltip] test", "[Tooltip] test", "[Tooltip] more" }, output.Split('\n').Where(l => l.StartsWith("[Tooltip]")));
+            Assert.Equal(new[] { "[Tooltip] more" }, output.Split('\n').Where(l => l.StartsWith("[Tooltip]")));
         }
 
         [Fact]
@@ -233,6 +233,7 @@ namespace ZWLibrary.Tests
             Assert.Equal(id, zw.Id);
             Assert.True(zw.Equals(id) && zw.Equals(new ZWObjectId(id)));
             Assert.False(zw.Equals(Host.Db.LayerTableId));
+            Assert.True(zw.Equals(id.Handle.ToString().ToLower()) && !zw.Equals("0"));
             ZWObjectId bad = null;
             Assert.Contains("FormatException", Host.Run("", () => bad = new ZWObjectId("zz")));
             Assert.True(bad.Id.IsNull);
