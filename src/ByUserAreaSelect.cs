@@ -52,7 +52,8 @@ namespace ZWLibrary
       }
       Log($"Point selected: {ps.Selected.ToString()}");
 
-      var extents = new Extents3d(ps1.Selected, ps.Selected);
+      var extents = new Extents3d(ps1.Selected, ps1.Selected);
+      extents.AddPoint(ps.Selected);
 
       _result = extents.ToBBox();
     }
