@@ -12,6 +12,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public Extents3d(Point3d a, Point3d b)
         {
+            if (a.X > b.X || a.Y > b.Y || a.Z > b.Z) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidExtents);
             _set = true;
             _min = new Point3d(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z));
             _max = new Point3d(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));
