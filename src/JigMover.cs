@@ -51,7 +51,7 @@ namespace ZWLibrary
             ucs = ed.CurrentUserCoordinateSystem;
 
 
-            // Returns true for any non-null result, whether the drag ended OK or was cancelled.
+            // Returns true only when the drag ended OK with a point; a cancel or Enter gives false.
             PromptResult res = ed.Drag(this as Jig);
             if (res == null)
             {
@@ -59,7 +59,7 @@ namespace ZWLibrary
                 return false;
             }
             PromptStatus pStatus = res.Status;
-            return true;
+            return pStatus == PromptStatus.OK;
         }
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {

@@ -149,6 +149,8 @@ namespace ZWLibrary.Tests
             Assert.Equal(P(10, 20), br.Position);
             Assert.Equal(P(30, 40), img.Position);
             Assert.Equal(P(50, 60), mt.Location);
+            Host.Run("*Cancel*\n", () => ok = new JigMover(mt).Evaluate());
+            Assert.False(ok);
         }
 
         [Fact]
