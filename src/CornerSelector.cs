@@ -14,7 +14,7 @@ namespace ZWLibrary
     PromptCornerOptions _opts;
     protected PromptPointResult _result;
 
-    public CornerSelector() { }
+    public CornerSelector() : this("") { }
 
     public Point3d Selected { get => _result.Value; }
 
