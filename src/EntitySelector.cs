@@ -42,7 +42,7 @@ namespace ZWLibrary
       // Invalid ids are ignored without any message.
       if (!id.IsValid) { return; }
 
-      var ed = Core.Application.DocumentManager.MdiActiveDocument.Editor;
+      var ed = Core.Application.DocumentManager.MdiActiveDocument?.Editor;
 
       var doc = Core.Application.DocumentManager.MdiActiveDocument;
       if (doc == null) { return; }
