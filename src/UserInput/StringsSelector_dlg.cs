@@ -84,18 +84,22 @@ namespace ZWLibrary.UserInput
       {
         var item = letter.ToString();
         var brushColor = Color.Black;
+        var brush = new SolidBrush(brushColor);
 
         e.Graphics.DrawString(item, e.Font,
-            new SolidBrush(brushColor),
+            brush,
             new Point(e.Bounds.X + offsetX, e.Bounds.Y));
+        brush.Dispose();
 
         var fontB = new Font(e.Font, FontStyle.Bold);
         Size customTextSize = e.Graphics.MeasureString(item, fontB).ToSize();
+        fontB.Dispose();
         var offset = (e.Font.Size + 6) / 2;
         // Example: for an 8.25pt font the offset is (8.25 + 6) / 2 = 7.125. A letter 10 px wide
         // advances 10 - 10 / 7.125 ≈ 8.6, which truncates to 8 px.
         offsetX += (int)(customTextSize.Width - (customTextSize.Width / offset));
       }
+      myGraphics.Dispose();
     }
 
     private void ok_btn_click(object sender, EventArgs e)
