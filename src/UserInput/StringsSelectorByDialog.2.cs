@@ -28,6 +28,7 @@ namespace ZWLibrary.UserInput
 
             DialogResult result = dlg.ShowDialog();
             Selected = dlg.Selected;
+            dlg.Dispose();
             return result;
         }
 
