@@ -161,9 +161,8 @@ namespace ZWLibrary.UserInput
         private void OnItemDragingStart(object sender, ItemDragEventArgs e)
         {
             var Items = allTexts_list.SelectedItems.Cast<ListViewItem>().ToArray();
-            // The items go in as FileDrop data and under their own type; OnDrop reads the
-            // ListViewItem[] form.
-            var dragdropObject = new DataObject(DataFormats.FileDrop, Items);
+            // The items go in under their own type; OnDrop reads the ListViewItem[] form.
+            var dragdropObject = new DataObject();
             dragdropObject.SetData((object)Items);
             Selected_list.DoDragDrop(dragdropObject, DragDropEffects.Move);
         }
