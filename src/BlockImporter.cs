@@ -119,7 +119,7 @@ namespace ZWLibrary
 				}
 				var name = bt[BlockName];
 				IdMapping iMap = new IdMapping();
-				db.WblockCloneObjects(new ObjectIdCollection() { name }, db.BlockTableId, iMap, DuplicateRecordCloning.Replace, false);
+				sourceDb.WblockCloneObjects(new ObjectIdCollection() { name }, db.BlockTableId, iMap, DuplicateRecordCloning.Replace, false);
 
 				id = iMap[name].Value;
 				// The transaction belongs to the source database and commits only on success; an

@@ -24,7 +24,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             ctx.Translate();
         }
 
-        // Copies records (with their entities) or entities into the owner of another database; a record of the same
+        // Copies records (with their entities) or entities of this database into the owner of another database; a record of the same
         // name is kept, or with Replace refilled from the source, so references to it stay valid.
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mappingObject, DuplicateRecordCloning cloning, bool deferTranslation)
         {
@@ -34,6 +34,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             {
                 var src = sid.Target;
                 if (src == null || src.IsErased) continue;
+                if (src.Database != this) throw new Runtime.Exception(ErrorStatus.WrongDatabase);
                 ctx.Source = src.Database;
                 if (src is SymbolTableRecord rec && ownerObj is SymbolTable table && table.Find(rec.Name) is SymbolTableRecord existing)
                 {
