@@ -82,12 +82,12 @@ namespace ZWLibrary
             }
 
             Group gr = new Group();
-            gr.Append(ids);
             // The "*" key makes the dictionary generate a unique anonymous name; the group must be
             // in the dictionary before it is added to the transaction.
             groups.SetAt("*", gr);
             groupId = gr.ObjectId;
             tr.AddNewlyCreatedDBObject(gr, true);
+            gr.Append(ids);
 
             return ErrorStatus.OK;
         }

@@ -20,10 +20,6 @@ namespace ZWLibrary
             using (tr)
             {
                 Group group = new Group();
-                if (items.Count > 0)
-                {
-                    group.Append(items);
-                }
 
                 DBDictionary grpDict = (DBDictionary) tr.GetObject(db.GroupDictionaryId, OpenMode.ForWrite);
                 // Names start probing at the dictionary count, e.g. with 3 groups it tries "*A3",
@@ -34,6 +30,10 @@ namespace ZWLibrary
                 // so it is owned when the transaction registers it.
                 grpDict.SetAt(emptyName, group);
                 tr.AddNewlyCreatedDBObject(group, true);
+                if (items.Count > 0)
+                {
+                    group.Append(items);
+                }
 
                 tr.Commit();
 

@@ -1,4 +1,4 @@
-// ZWCAD stand-in: DBDictionary (keys without case, "*" anonymous keys), Group (persistent reactor of its entities), Xrecord
+// ZWCAD stand-in: DBDictionary (keys without case, "*" anonymous keys), Group (persistent reactor of its entities; takes entities once it is in a drawing), Xrecord
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -114,6 +114,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public void Append(ObjectId id)
         {
+            if (Database == null) throw new Runtime.Exception(ErrorStatus.NoDatabase);
             if (id.IsNull) throw new Runtime.Exception(ErrorStatus.NullEntityPointer);
             Touch();
             if (!_ids.Contains(id)) _ids.Add(id);
