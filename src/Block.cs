@@ -129,14 +129,14 @@ namespace ZWLibrary
         /// </summary>
         public string GetAttributeValue(string tag, Transaction tr)
         {
-            BlockReference br = tr.GetObject(_id, OpenMode.ForWrite, false) as BlockReference;
+            BlockReference br = tr.GetObject(_id, OpenMode.ForRead, false) as BlockReference;
             {
                 if (br == null)
                     throw new NullReferenceException();
 
                 foreach (ObjectId subId in br.AttributeCollection)
                 {
-                    AttributeReference attr = tr.GetObject(subId, OpenMode.ForWrite, false) as AttributeReference;
+                    AttributeReference attr = tr.GetObject(subId, OpenMode.ForRead, false) as AttributeReference;
                     if (attr == null) continue;
                     if (attr.Tag == tag)
                     {
@@ -171,14 +171,14 @@ namespace ZWLibrary
 
         public bool HasAttribute(string tag, Transaction tr)
         {
-            BlockReference br = tr.GetObject(_id, OpenMode.ForWrite, false) as BlockReference;
+            BlockReference br = tr.GetObject(_id, OpenMode.ForRead, false) as BlockReference;
             {
                 if (br == null)
                     throw new NullReferenceException();
 
                 foreach (ObjectId subId in br.AttributeCollection)
                 {
-                    AttributeReference attr = tr.GetObject(subId, OpenMode.ForWrite, false) as AttributeReference;
+                    AttributeReference attr = tr.GetObject(subId, OpenMode.ForRead, false) as AttributeReference;
                     if (attr == null) continue;
                     if (attr.Tag == tag)
                     {

@@ -104,6 +104,10 @@ namespace ZWLibrary.Tests
             Start();
             var blk = new Block(Items(Ms)[0]);
             Assert.Throws<KeyNotFoundException>(() => blk.GetAttributeValue("number", tr));
+            var layer = Get<LayerTableRecord>(Get<LayerTable>(Host.Db.LayerTableId)["0"]);
+            layer.IsLocked = true;
+            Assert.Equal(A(true, "D-1"), A(blk.HasAttribute("NUMBER", tr), blk.GetAttributeValue("NUMBER", tr)));
+            layer.IsLocked = false;
             blk.SetAttributeValue("NUMBER", "D-2", tr);
             Assert.Equal("D-2", blk.GetAttributeValue("NUMBER", tr));
             Assert.False(blk.IsDynamic(tr));

@@ -90,7 +90,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public class BlockTable : SymbolTable { }
 
     public class LayerTable : SymbolTable { }
-    public class LayerTableRecord : SymbolTableRecord { }
+    public class LayerTableRecord : SymbolTableRecord { public bool IsLocked { get; set; } }
 
     public class TextStyleTable : SymbolTable { }
     public class TextStyleTableRecord : SymbolTableRecord { }

@@ -1,4 +1,4 @@
-// ZWCAD stand-in: TransactionManager and Transaction (nesting, commit, roll back to the state before the start)
+// ZWCAD stand-in: TransactionManager and Transaction (nesting, commit, roll back to the state before the start; an entity on a locked layer is not opened for write)
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -50,7 +50,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false, false);
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => GetObject(id, mode, openErased, false);
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer) =>
-            Open(_ended ? null : this, id, mode, openErased);
+            mode == OpenMode.ForWrite && !forceOpenOnLockedLayer && id.Target is Entity e
+                && (e.Database.LayerTableId.Target as LayerTable)?.Find(e.Layer) is LayerTableRecord l && l.IsLocked
+                ? throw new Runtime.Exception(ErrorStatus.OnLockedLayer) : Open(_ended ? null : this, id, mode, openErased);
 
         internal static DBObject Open(Transaction tr, ObjectId id, OpenMode mode, bool openErased)
         {
