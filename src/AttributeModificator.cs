@@ -65,7 +65,7 @@ namespace ZWLibrary
 									Block br = new Block(refId);
 									// Equals is called on the read value, so a null from
 									// GetAttributeValue throws and rolls back the whole run.
-									if (br.GetAttributeValue(tag, tr).Equals(_oldTxt))
+									if (br.HasAttribute(tag, tr) && br.GetAttributeValue(tag, tr).Equals(_oldTxt))
 										br.SetAttributeValue(tag, _txt, tr);
 								}
 							}

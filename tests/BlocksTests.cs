@@ -132,7 +132,7 @@ namespace ZWLibrary.Tests
             var m = new AttributeModificator();
             m.SetBlocks(Ids(Blocks.ByName("Door", tr).Id));
             string[] Values() => refs.Select(r => new Block(r).GetAttributeValue("NUMBER", tr)).ToArray();
-            m.SetAttributes(new List<string> { "NUMBER" });
+            m.SetAttributes(new List<string> { "KIND", "NUMBER" });
             m.SetOldValue("D-1");
             m.SetValue("D-9");
             m.Run();
