@@ -70,8 +70,7 @@ namespace ZWLibrary
 		}
 
 		/// <summary>
-		/// Properties are copied by index, so both definitions must expose them in the same order
-		/// and the old list must be at least as long.
+		/// Each property takes the value of the old reference's property of the same name.
 		/// </summary>
 		private void SynchronizeFlexiBlocks()
 		{
@@ -79,7 +78,9 @@ namespace ZWLibrary
 			{
 				for (int i = 0; i < newRef.SmartBlockReferencePropertyCollection.Count; i++)
 				{
-					newRef.SmartBlockReferencePropertyCollection[i].Value = oldRef.SmartBlockReferencePropertyCollection[i].Value;
+					for (int j = 0; j < oldRef.SmartBlockReferencePropertyCollection.Count; j++)
+						if (newRef.SmartBlockReferencePropertyCollection[i].PropertyName == oldRef.SmartBlockReferencePropertyCollection[j].PropertyName)
+							newRef.SmartBlockReferencePropertyCollection[i].Value = oldRef.SmartBlockReferencePropertyCollection[j].Value;
 				}
 			}
 		}
@@ -90,7 +91,9 @@ namespace ZWLibrary
 			{
 				for (int i = 0; i < newRef.DynamicBlockReferencePropertyCollection.Count; i++)
 				{
-					newRef.DynamicBlockReferencePropertyCollection[i].Value = oldRef.DynamicBlockReferencePropertyCollection[i].Value;
+					for (int j = 0; j < oldRef.DynamicBlockReferencePropertyCollection.Count; j++)
+						if (newRef.DynamicBlockReferencePropertyCollection[i].PropertyName == oldRef.DynamicBlockReferencePropertyCollection[j].PropertyName)
+							newRef.DynamicBlockReferencePropertyCollection[i].Value = oldRef.DynamicBlockReferencePropertyCollection[j].Value;
 				}
 			}
 		}

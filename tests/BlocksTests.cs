@@ -147,7 +147,7 @@ namespace ZWLibrary.Tests
         public void InserterTheSameAsReplacesAReference()
         {
             Open("BLOCK Old\nATTDEF NUMBER 0,1 1 D-1\nDYNPROP W 10\nFLEXIPROP F 0\nENDBLOCK\nBLOCK New 0,1\n"
-                + "ATTDEF NUMBER 0,2 1 N-0\nDYNPROP L 5\nFLEXIPROP M 0\nENDBLOCK\nINSERT Old 10,0 SCALE=2 ROT=90 @NUMBER=D-7\n");
+                + "ATTDEF NUMBER 0,2 1 N-0\nDYNPROP L 5\nDYNPROP W 0\nFLEXIPROP M 0\nFLEXIPROP F 0\nENDBLOCK\nINSERT Old 10,0 SCALE=2 ROT=90 @NUMBER=D-7\n");
             Start();
             var old = Get<BlockReference>(Items(Ms)[0]);
             old.DynamicBlockReferencePropertyCollection[0].Value = 25.0;
@@ -158,8 +158,9 @@ namespace ZWLibrary.Tests
             var ins = new BlockInserterTheSameAs(Blocks.ByName("New", tr), old.Id, tr);
             ins.Insert();
             var nr = Get<BlockReference>(ins.NewRef);
-            Assert.Equal(A(Ms, "New", P(10, 0), new Scale3d(2, 2, 2), Math.PI / 2, 25.0, 1.0), A(nr.OwnerId, nr.Name,
-                nr.Position, nr.ScaleFactors, nr.Rotation, nr.DynamicBlockReferencePropertyCollection[0].Value, nr.SmartBlockReferencePropertyCollection[0].Value));
+            Assert.Equal(A(Ms, "New", P(10, 0), new Scale3d(2, 2, 2), Math.PI / 2, 5.0, 25.0, 0.0, 1.0), A(nr.OwnerId, nr.Name, nr.Position, nr.ScaleFactors, nr.Rotation,
+                nr.DynamicBlockReferencePropertyCollection[0].Value, nr.DynamicBlockReferencePropertyCollection[1].Value,
+                nr.SmartBlockReferencePropertyCollection[0].Value, nr.SmartBlockReferencePropertyCollection[1].Value));
             var a = nr.GetAttribute("NUMBER", tr);
             Assert.Equal(A("D-7", P(8, 0)), A(a.TextString, a.Position));
             Assert.True(g.Has(nr));

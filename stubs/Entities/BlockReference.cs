@@ -136,6 +136,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         readonly List<KeyValuePair<string, object>> props;
         readonly int index;
         internal DynamicBlockReferenceProperty(List<KeyValuePair<string, object>> props, int index) { this.props = props; this.index = index; }
+        public string PropertyName => props[index].Key;
         public object Value
         {
             get => props[index].Value;
