@@ -58,6 +58,7 @@ namespace ZWLibrary
 			catch (System.Exception ex)
 			{
 				ZWPrinter.Print(ex);
+				return (ErrorStatus)123;
 			}
 			// Values are copied only after the new reference has an id and its attributes exist.
 			_newRef = newRef.ObjectId;
