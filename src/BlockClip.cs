@@ -49,8 +49,8 @@ namespace ZWLibrary
         }
 
         /// <summary>
-        /// Always returns OK. Any exception inside the try is swallowed, so callers cannot tell
-        /// whether the filter was written.
+        /// Returns OK once the filter is written; any exception inside the try gives (ErrorStatus)123
+        /// instead.
         /// </summary>
         public ErrorStatus Clip(Point2dCollection boundary, bool invert = false)
         {
@@ -77,6 +77,7 @@ namespace ZWLibrary
             }
             catch (System.Exception)
             {
+                return (ErrorStatus)123;
             }
 
             return ErrorStatus.OK;

@@ -61,12 +61,13 @@ namespace ZWLibrary
                     var block = new BlockClip(reference.ObjectId, tr);
                     // Clip is applied in a new transaction, after Initialize committed the
                     // reference.
-                    block.Clip(Boundary, true);
+                    ZWAssert.Equals(block.Clip(Boundary, true), ErrorStatus.OK);
                     tr.Commit();
                 }
             }
             catch (ZwSoft.ZwCAD.Runtime.Exception)
             {
+                throw;
             }
         }
 
