@@ -110,21 +110,22 @@ namespace ZWLibrary
 			{
 				sourceDb.ReadDwgFile(path, FileShare.Read, true, "");
 				Transaction tr = sourceDb.TransactionManager.StartTransaction();
-				BlockTable bt = (BlockTable)tr.GetObject(sourceDb.BlockTableId, OpenMode.ForWrite);
-				if (!bt.Has(BlockName))
+				using (tr)
 				{
-					tr.Dispose();
-					// The transaction is disposed by hand here because no using block owns it.
-					return ErrorStatus.KeyNotFound;
-				}
-				var name = bt[BlockName];
-				IdMapping iMap = new IdMapping();
-				sourceDb.WblockCloneObjects(new ObjectIdCollection() { name }, db.BlockTableId, iMap, DuplicateRecordCloning.Replace, false);
+					BlockTable bt = (BlockTable)tr.GetObject(sourceDb.BlockTableId, OpenMode.ForWrite);
+					if (!bt.Has(BlockName))
+					{
+						tr.Dispose();
+						return ErrorStatus.KeyNotFound;
+					}
+					var name = bt[BlockName];
+					IdMapping iMap = new IdMapping();
+					sourceDb.WblockCloneObjects(new ObjectIdCollection() { name }, db.BlockTableId, iMap, DuplicateRecordCloning.Replace, false);
 
-				id = iMap[name].Value;
-				// The transaction belongs to the source database and commits only on success; an
-				// exception before this line leaves it undisposed.
-				tr.Commit();
+					id = iMap[name].Value;
+					// The transaction belongs to the source database and commits only on success.
+					tr.Commit();
+				}
 
 			}
 
