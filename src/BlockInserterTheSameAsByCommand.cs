@@ -29,13 +29,13 @@ namespace ZWLibrary
 			try
 			{
 				var v = new ZWVariable("ATTDIA");
+				int attdia = v.GetAsInt();
 				// ATTDIA 0 makes the command prompt for attribute values on the command line
 				// rather than in a dialog.
 				v.Set(0);
 				Cmd.Execute("_-INSERT P_Opis_Pionowe\n100,100,0\nXYZ\n1\n2\n1\n0\n");
-				// The restore to 1 is skipped if Execute throws, and any previous value other than
-				// 1 is lost.
-				v.Set(1);
+				// The restore of the previous value is skipped if Execute throws.
+				v.Set(attdia);
 				return ErrorStatus.NotImplementedYet;
 			}
 			catch (System.Exception)
