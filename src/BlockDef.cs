@@ -31,11 +31,12 @@ namespace ZWLibrary
             {
                 IdMapping idMap = new IdMapping();
                 // Deep-clones the entities into the block owned by _id, in the working database.
-                // Any exception is swallowed silently, unlike SetName, which prints it.
+                // Any exception goes on to the caller, unlike SetName, which prints it.
                 HostApplicationServices.WorkingDatabase.DeepCloneObjects(sset, _id, idMap, false);
             }
             catch (System.Exception)
             {
+                throw;
             }
 
         }
