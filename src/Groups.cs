@@ -173,8 +173,8 @@ namespace ZWLibrary
         /// <returns>Value of Int32 if all good</returns>
         public static int Count()
         {
-            // Any exception is swallowed and 0 is returned, which cannot be told apart from a
-            // drawing with no groups.
+            // Any exception goes on to the caller, so a failure is not read as a drawing with no
+            // groups.
             int count = 0;
             try
             {
@@ -192,6 +192,7 @@ namespace ZWLibrary
             }
             catch
             {
+                throw;
             }
             return count;
         }
