@@ -64,6 +64,14 @@ namespace ZWLibrary.Tests
                 Assert.True(filter.Inverted);
                 Assert.Equal("150,150 250,50 350,250 150,150", Points(filter));
             }
+            // On a locked layer the reference cannot be opened for write, and the clip fails.
+            Host.NewDrawing();
+            using (var tr = Host.Db.TransactionManager.StartTransaction())
+            {
+                ((LayerTableRecord)tr.GetObject(((LayerTable)tr.GetObject(Host.Db.LayerTableId, OpenMode.ForRead))["0"], OpenMode.ForWrite)).IsLocked = true;
+                tr.Commit();
+            }
+            Assert.Contains("\nt_Block_Clip: FAILED Exception: OnLockedLayer", Command("Test_Blocks"));
         }
 
         [Fact]
