@@ -92,7 +92,7 @@ namespace ZWLibrary
 
                 RegAppTable rat =
                     tr.GetObject(db.RegAppTableId,
-                                 OpenMode.ForWrite, false)
+                                 OpenMode.ForRead, false)
                     as RegAppTable;
 
                 // Existing names return early, so repeated calls add no duplicate.
@@ -101,7 +101,7 @@ namespace ZWLibrary
                     return;
                 }
 
-                rat.UpgradeOpen();
+                if (!rat.IsWriteEnabled) rat.UpgradeOpen();
                 RegAppTableRecord ratr = new RegAppTableRecord();
                 ratr.Name = regAppName;
                 rat.Add(ratr);

@@ -170,7 +170,8 @@ namespace ZWLibrary.Tests
             XData.Save(ids[0], Data("APP1", "one"), "APP1");
             In(tr => XData.Save(ids[0], Data("APP2", "two"), "APP2", tr));
             In(tr => XData.Save(tr.GetObject(ids[1], OpenMode.ForWrite), Data("APP3", "three"), "APP3", tr));
-            Assert.Equal(new[] { "ACAD", "APP1", "APP2", "APP3" }, XDatas.Names);
+            In(tr => new[] { XData.Save(ids[1], Data("APP4", "four"), "APP4", tr), XData.Save(ids[1], Data("APP5", "five"), "APP5", tr) });
+            Assert.Equal(new[] { "ACAD", "APP1", "APP2", "APP3", "APP4", "APP5" }, XDatas.Names);
 
             Assert.Equal("APP1,one", Text(XData.Get(ids[0], "APP1")));
             Assert.Equal("APP2,two", Text(In(tr => XData.Get(ids[0], "APP2", tr))));
@@ -183,7 +184,7 @@ namespace ZWLibrary.Tests
 
             XDatas.EraseDefinition("NoSuchApp");
             XDatas.EraseDefinition("app1");
-            Assert.Equal(new[] { "ACAD", "APP2", "APP3" }, XDatas.Names);
+            Assert.Equal(new[] { "ACAD", "APP2", "APP3", "APP4", "APP5" }, XDatas.Names);
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public bool IsWriteEnabled => _open == 2;
         public bool IsReadEnabled => _open >= 1;
 
-        public void UpgradeOpen() { Touch(); _open = 2; }
+        public void UpgradeOpen() { if (_open == 2) throw new Runtime.Exception(ErrorStatus.WasOpenForWrite); Touch(); _open = 2; }
         public void Erase() => Erase(true);
         public void Erase(bool erasing)
         {

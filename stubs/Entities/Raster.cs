@@ -85,6 +85,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                     tr.AddNewlyCreatedDBObject(dict, true);
                 }
                 tr.Commit();
+                id.Target._open = 0; // the host leaves the dictionary closed
                 return id;
             }
         }
