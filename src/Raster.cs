@@ -28,8 +28,8 @@ namespace ZWLibrary
                 return null;
             }
 
-            // Definitions are keyed by file name without extension, so files with the same name in
-            // different folders share one definition.
+            // Definitions are keyed by file name without extension; a file of the same name in
+            // another folder gets its own definition under the next free key (name_1, name_2...).
             string key = Path.GetFileNameWithoutExtension(_path);
 
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
@@ -42,7 +42,11 @@ namespace ZWLibrary
 
             DBDictionary dict = _tr.GetObject(dictId, OpenMode.ForRead) as DBDictionary;
 
-            // An existing definition is reused without checking its source path.
+            for (int n = 1; dict.Contains(key) && !string.Equals((_tr.GetObject(dict.GetAt(key), OpenMode.ForRead) as RasterImageDef).SourceFileName,
+                                                                 _path, StringComparison.OrdinalIgnoreCase); n++)
+                key = Path.GetFileNameWithoutExtension(_path) + "_" + n;
+
+            // An existing definition of this file is reused.
             if (dict.Contains(key))
             {
                 var retrievedId = dict.GetAt(key);
@@ -60,7 +64,7 @@ namespace ZWLibrary
             // The image is loaded before it is added so its size is known.
             newDef.Load();
 
-            dict.UpgradeOpen();
+            if (!dict.IsWriteEnabled) dict.UpgradeOpen();
 
             ObjectId newDefId = dict.SetAt(key, newDef);
             _tr.AddNewlyCreatedDBObject(newDef, true);

@@ -187,6 +187,9 @@ namespace ZWLibrary.Tests
 			Assert.Equal(def.ObjectId, raster.Import(tr).ObjectId);
 			var dict = Open<DBDictionary>(tr, RasterImageDef.GetImageDictionary(Db));
 			Assert.Equal(def.ObjectId, dict.GetAt(Path.GetFileNameWithoutExtension(file)));
+			var other = Path.Combine(Directory.CreateDirectory(Temp("")).FullName, Path.GetFileName(file));
+			using (var bmp = new System.Drawing.Bitmap(2, 6)) bmp.Save(other);
+			Assert.Equal(new Vector2d(2, 6), new Raster(other).Import(tr).Size);
 
 			var img = raster.Insert(Q(10, 20), new Vector2d(30, 40), tr);
 			var ext = img.GeometricExtents;
