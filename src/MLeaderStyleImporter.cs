@@ -53,23 +53,28 @@ namespace ZWLibrary
 
                         CloneMLeaderStyle(Style, outerStyle);
 
-                        // Создаем коллекцию разрешающую клонирование элементов
-                        ObjectIdCollection psIds = new ObjectIdCollection();
-
-                        // Only the arrow block is cloned; text style ids are not copied.
-                        psIds.Add(outerStyle.ArrowSymbolId);
-                        IdMapping iMap = new IdMapping();
-                        // Replace overwrites a block of the same name in the current drawing with
-                        // the source version.
-                        importingDb.WblockCloneObjects(psIds, db.BlockTableId, iMap, DuplicateRecordCloning.Replace, false);
-
-                        // The mapping pairs the source arrow id with its clone in the current
-                        // drawing.
-                        ObjectId id = iMap[psIds[0]].Value;
-                        // An invalid mapped id leaves the arrow at its default.
-                        if (id.IsValid)
+                        // The built-in default arrow has a null id: there is no block to clone and the
+                        // style keeps the default arrow.
+                        if (!outerStyle.ArrowSymbolId.IsNull)
                         {
-                            Style.ArrowSymbolId = id;
+                            // Создаем коллекцию разрешающую клонирование элементов
+                            ObjectIdCollection psIds = new ObjectIdCollection();
+
+                            // Only the arrow block is cloned; text style ids are not copied.
+                            psIds.Add(outerStyle.ArrowSymbolId);
+                            IdMapping iMap = new IdMapping();
+                            // Replace overwrites a block of the same name in the current drawing with
+                            // the source version.
+                            importingDb.WblockCloneObjects(psIds, db.BlockTableId, iMap, DuplicateRecordCloning.Replace, false);
+
+                            // The mapping pairs the source arrow id with its clone in the current
+                            // drawing.
+                            ObjectId id = iMap[psIds[0]].Value;
+                            // An invalid mapped id leaves the arrow at its default.
+                            if (id.IsValid)
+                            {
+                                Style.ArrowSymbolId = id;
+                            }
                         }
                     }
                     else

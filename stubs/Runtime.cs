@@ -9,7 +9,7 @@ namespace ZwSoft.ZwCAD.Runtime
         OK = 0, NotImplementedYet = 1, InvalidInput = 2, InvalidOpenState = 3, NullEntityPointer = 4,
         NotThatKindOfClass = 5, KeyNotFound = 6, FileNotFound = 7, UnknownObjectId = 8, CancelAll = 9,
         AutoGroupCreationError = 10, InvalidExtents = 11, NotApplicable = 12, WasErased = 13, InvalidKey = 14,
-        DuplicateKey = 15, InvalidSymbolTableName = 16, NotOpenForWrite = 17, WasOpenForWrite = 18
+        DuplicateKey = 15, InvalidSymbolTableName = 16, NotOpenForWrite = 17, WasOpenForWrite = 18, NullObjectId = 19
     }
 
     public class Exception : System.Exception

@@ -212,8 +212,9 @@ namespace ZWLibrary.Tests
 			Host.NewDrawing();
 			var file = Temp(".dwg");
 			File.WriteAllLines(file, new[] { "BLOCK Dot 0,0", "LINE 0,0 1,1", "ENDBLOCK", "MLEADERSTYLE Notes", "ArrowSize 3.5",
-				"EnableLanding false", "TextColor 1", "ArrowSymbolId Dot", "ENDMLEADERSTYLE" });
+				"EnableLanding false", "TextColor 1", "ArrowSymbolId Dot", "ENDMLEADERSTYLE", "MLEADERSTYLE Plain", "ArrowSize 2", "ENDMLEADERSTYLE" });
 			var imp = new MLeaderStyleImporter(file);
+			Assert.Equal(ErrorStatus.OK, imp.Import("Plain"));
 			Assert.Equal(ErrorStatus.OK, imp.Import("Notes"));
 			Assert.Equal(ErrorStatus.KeyNotFound, imp.Import("Other"));
 			Assert.Equal(ErrorStatus.FileNotFound, new MLeaderStyleImporter(file + "x").Import("Notes"));
@@ -224,6 +225,7 @@ namespace ZWLibrary.Tests
 			var arrow = Open<BlockTableRecord>(tr, st.ArrowSymbolId);
 			Assert.Equal(new object[] { "Dot", Db, 1 }, new object[] { arrow.Name, arrow.Database, arrow.Cast<ObjectId>().Count() });
 			Assert.False(dict.Contains("Other"));
+			Assert.Equal(2.0, Open<MLeaderStyle>(tr, dict.GetAt("Plain")).ArrowSize);
 		}
 
 		[Fact]

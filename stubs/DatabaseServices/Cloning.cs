@@ -25,13 +25,14 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
 
         // Copies records (with their entities) or entities into the owner of another database; a record of the same
-        // name is kept, or with Replace refilled from the source, so references to it stay valid.
+        // name is kept, or with Replace refilled from the source, so references to it stay valid; a null id throws.
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mappingObject, DuplicateRecordCloning cloning, bool deferTranslation)
         {
             var ownerObj = id.Target ?? throw new Runtime.Exception(ErrorStatus.UnknownObjectId);
             var ctx = new CloneContext(ownerObj.Database, mappingObject);
             foreach (ObjectId sid in identifiers)
             {
+                if (sid.IsNull) throw new Runtime.Exception(ErrorStatus.NullObjectId);
                 var src = sid.Target;
                 if (src == null || src.IsErased) continue;
                 ctx.Source = src.Database;
