@@ -113,8 +113,8 @@ namespace ZWLibrary
             return result;
         }
         /// <summary>
-        /// Compares class names from the id alone without opening objects, so it needs no
-        /// transaction; only the short name is compared, not the namespace.
+        /// Compares the id's runtime class name with the type's runtime class name, without opening
+        /// objects, so it needs no transaction.
         /// </summary>
         public ObjectIdCollection Filter(Type entititype)
         {
@@ -123,7 +123,7 @@ namespace ZWLibrary
             ObjectIdCollection result = new ObjectIdCollection();
             foreach (ObjectId ent in _ids)
             {
-                if(ent.ObjectClass.Name == entititype.Name) result.Add(ent);
+                if(ent.ObjectClass.Name == RXObject.GetClass(entititype).Name) result.Add(ent);
             }
             return result;
         }

@@ -33,6 +33,18 @@ namespace ZwSoft.ZwCAD.Runtime
 
     public static class Marshalling { }
 
+    // A runtime class is named as the host names it (AcDbLine; AcDbText for DBText), not by the .NET type name.
+    public class RXClass
+    {
+        internal RXClass(Type type) { Name = "AcDb" + (type.Name.StartsWith("DB") ? type.Name.Substring(2) : type.Name); }
+        public string Name { get; }
+    }
+
+    public class RXObject
+    {
+        public static RXClass GetClass(Type type) => new RXClass(type);
+    }
+
     public class DisposableWrapper : IDisposable
     {
         GCHandle _handle;

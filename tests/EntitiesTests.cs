@@ -86,7 +86,7 @@ namespace ZWLibrary.Tests
 			Assert.Equal(new[] { ids[1] }, Ids(set.Filter(typeof(Polyline), tr)));
 			Assert.Empty(set.Filter(typeof(Curve), tr));
 			Assert.Equal(new[] { ids[0] }, Ids(set.Filter(typeof(Line))));
-			Assert.Equal(new[] { ids[2] }, Ids(set.Filter("MText")));
+			Assert.Equal(new[] { ids[2] }, Ids(set.Filter("AcDbMText")));
 			Open<Line>(tr, ids[0], OpenMode.ForWrite).Layer = "Walls";
 			Assert.Equal(new[] { ids[0] }, Ids(set.FilterByLayer("Walls", tr)));
 			Assert.Empty(set.FilterByLayer("walls", tr));

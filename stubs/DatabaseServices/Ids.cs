@@ -21,7 +21,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public bool IsNull => _db == null || _h == 0;
         public bool IsValid => Target != null;
         public Handle Handle => new Handle(_h);
-        public Type ObjectClass => Target?.GetType();
+        public Runtime.RXClass ObjectClass => Target == null ? null : Runtime.RXObject.GetClass(Target.GetType());
         internal Database Database => _db;
         internal DBObject Target => IsNull ? null : _db.Lookup(_h);
         public DBObject GetObject(OpenMode mode) => GetObject(mode, false);
