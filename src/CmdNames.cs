@@ -5,8 +5,8 @@ namespace ZWLibrary
 
         static private string _NAME = "CMDNAMES";
         /// <summary>
-        /// True when the first word, with underscores and dots stripped, appears anywhere inside
-        /// the CMDNAMES text; an empty first word gives false.
+        /// True when the first word, with underscores and dots stripped, appears in upper case
+        /// anywhere inside the CMDNAMES text; an empty first word gives false.
         /// </summary>
         public static bool Has(string cmdWithParams)
         {
@@ -15,7 +15,7 @@ namespace ZWLibrary
             {
                 return false;
             }
-            if (new ZWVariable(_NAME).GetAsString().Contains(cmd))
+            if (new ZWVariable(_NAME).GetAsString().Contains(cmd.ToUpperInvariant()))
             {
                 return true;
             }

@@ -93,10 +93,10 @@ namespace ZWLibrary.Tests
             var found = new List<bool>();
             InCommand(() =>
             {
-                foreach (var text in new[] { "_HSRUN 1,2", "._HSRUN", "", "ZOOM HSRUN" })
+                foreach (var text in new[] { "_HSRUN 1,2", "._HSRUN", "", "ZOOM HSRUN", "hsrun" })
                     found.Add((bool)has.Invoke(null, new object[] { text }));
             });
-            Assert.Equal(new[] { true, true, false, false }, found);
+            Assert.Equal(new[] { true, true, false, false, true }, found);
         }
 
         [Fact]
