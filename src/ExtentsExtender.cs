@@ -125,7 +125,7 @@ namespace ZWLibrary
         /// </summary>
         public static Extents3d ToExtents (this BBox area)
         {
-            Extents3d ext = new Extents3d();
+            Extents3d ext = new Extents3d(new Point3d(area.Min.X, area.Min.Y, 0), new Point3d(area.Min.X, area.Min.Y, 0));
             ext.AddPoint(new Point3d(area.Min.X, area.Min.Y, 0));
             ext.AddPoint(new Point3d(area.Max.X, area.Max.Y, 0));
             return ext;
