@@ -108,6 +108,7 @@ namespace ZWLibrary
                 {
                     return false;
                 }
+                resultBuff.Dispose();
             }
 
             return true;
@@ -154,6 +155,7 @@ namespace ZWLibrary
                 {
                     result.Add(iter.Current.Value.ToString());
                 }
+                resultBuff.Dispose();
             }
         }
     }
