@@ -62,6 +62,7 @@ namespace ZWLibrary
         public static void Commit()
         {
             tr.Commit();
+            tr.Dispose();
             _tr = null;
             _space = null;
         }

@@ -101,6 +101,7 @@ namespace ZWLibrary
                     new TypedValue(RTSTR, "\\")
                     );
                 acedCmd(args.UnmanagedObject);
+                args.Dispose();
             }
         }
 

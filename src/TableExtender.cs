@@ -75,7 +75,8 @@ namespace ZWLibrary
                 mt.TextHeight = height;
                 mt.Contents = column.TextString;
 
-                return mt.ActualWidth + height; //cell的左右内边距为曾经字号的二分之一，故加上一倍曾经字号
+                using (mt)
+                    return mt.ActualWidth + height; //cell的左右内边距为曾经字号的二分之一，故加上一倍曾经字号
             }
 
             //调整长度
