@@ -36,7 +36,7 @@ namespace ZWLibrary
 
 		public override int GetHashCode()
 		{
-			return _id.GetHashCode();
+			return _id.Handle.GetHashCode();
 		}
 
 		/// <summary>
