@@ -41,9 +41,8 @@ namespace ZWLibrary.Decorators
             to.PatternScale = from.PatternScale;
             to.PatternAngle = from.PatternAngle;
             to.PatternDouble = from.PatternDouble;
-            // Always applies the name as a predefined pattern, whatever pattern type the source
-            // uses.
-            to.SetHatchPattern(HatchPatternType.PreDefined, from.PatternName);
+            // Applies the name with the source's pattern type (predefined, user-defined or custom).
+            to.SetHatchPattern(from.PatternType, from.PatternName);
         }
     }
 }

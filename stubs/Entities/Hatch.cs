@@ -19,7 +19,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         Matrix3d placement = Matrix3d.Identity;
         bool evaluated;
 
-        internal HatchPatternType PatternType { get; private set; } = HatchPatternType.PreDefined;
+        public HatchPatternType PatternType { get; private set; } = HatchPatternType.PreDefined;
         public string PatternName { get; private set; } = "SOLID";
         public double PatternScale { get; set; } = 1;
         public double PatternAngle { get; set; }
