@@ -10,7 +10,7 @@ namespace ZwSoft.ZwCAD.Runtime
         NotThatKindOfClass = 5, KeyNotFound = 6, FileNotFound = 7, UnknownObjectId = 8, CancelAll = 9,
         AutoGroupCreationError = 10, InvalidExtents = 11, NotApplicable = 12, WasErased = 13, InvalidKey = 14,
         DuplicateKey = 15, InvalidSymbolTableName = 16, NotOpenForWrite = 17, WrongDatabase = 18, NoDatabase = 19,
-        OnLockedLayer = 20
+        OnLockedLayer = 20, WasOpenForWrite = 21, NullObjectId = 22
     }
 
     public class Exception : System.Exception
@@ -33,6 +33,18 @@ namespace ZwSoft.ZwCAD.Runtime
     }
 
     public static class Marshalling { }
+
+    // A runtime class is named as the host names it (AcDbLine; AcDbText for DBText), not by the .NET type name.
+    public class RXClass
+    {
+        internal RXClass(Type type) { Name = "AcDb" + (type.Name.StartsWith("DB") ? type.Name.Substring(2) : type.Name); }
+        public string Name { get; }
+    }
+
+    public class RXObject
+    {
+        public static RXClass GetClass(Type type) => new RXClass(type);
+    }
 
     public class DisposableWrapper : IDisposable
     {

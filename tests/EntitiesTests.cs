@@ -86,7 +86,7 @@ namespace ZWLibrary.Tests
 			Assert.Equal(new[] { ids[1] }, Ids(set.Filter(typeof(Polyline), tr)));
 			Assert.Empty(set.Filter(typeof(Curve), tr));
 			Assert.Equal(new[] { ids[0] }, Ids(set.Filter(typeof(Line))));
-			Assert.Equal(new[] { ids[2] }, Ids(set.Filter("MText")));
+			Assert.Equal(new[] { ids[2] }, Ids(set.Filter("AcDbMText")));
 			Open<Line>(tr, ids[0], OpenMode.ForWrite).Layer = "Walls";
 			Assert.Equal(new[] { ids[0] }, Ids(set.FilterByLayer("Walls", tr)));
 			Assert.Empty(set.FilterByLayer("walls", tr));
@@ -187,6 +187,9 @@ namespace ZWLibrary.Tests
 			Assert.Equal(def.ObjectId, raster.Import(tr).ObjectId);
 			var dict = Open<DBDictionary>(tr, RasterImageDef.GetImageDictionary(Db));
 			Assert.Equal(def.ObjectId, dict.GetAt(Path.GetFileNameWithoutExtension(file)));
+			var other = Path.Combine(Directory.CreateDirectory(Temp("")).FullName, Path.GetFileName(file));
+			using (var bmp = new System.Drawing.Bitmap(2, 6)) bmp.Save(other);
+			Assert.Equal(new Vector2d(2, 6), new Raster(other).Import(tr).Size);
 
 			var img = raster.Insert(Q(10, 20), new Vector2d(30, 40), tr);
 			var ext = img.GeometricExtents;
@@ -209,8 +212,9 @@ namespace ZWLibrary.Tests
 			Host.NewDrawing();
 			var file = Temp(".dwg");
 			File.WriteAllLines(file, new[] { "BLOCK Dot 0,0", "LINE 0,0 1,1", "ENDBLOCK", "MLEADERSTYLE Notes", "ArrowSize 3.5",
-				"EnableLanding false", "TextColor 1", "ArrowSymbolId Dot", "ENDMLEADERSTYLE" });
+				"EnableLanding false", "TextColor 1", "ArrowSymbolId Dot", "ENDMLEADERSTYLE", "MLEADERSTYLE Plain", "ArrowSize 2", "ENDMLEADERSTYLE" });
 			var imp = new MLeaderStyleImporter(file);
+			Assert.Equal(ErrorStatus.OK, imp.Import("Plain"));
 			Assert.Equal(ErrorStatus.OK, imp.Import("Notes"));
 			Assert.Equal(ErrorStatus.KeyNotFound, imp.Import("Other"));
 			Assert.Equal(ErrorStatus.FileNotFound, new MLeaderStyleImporter(file + "x").Import("Notes"));
@@ -221,6 +225,7 @@ namespace ZWLibrary.Tests
 			var arrow = Open<BlockTableRecord>(tr, st.ArrowSymbolId);
 			Assert.Equal(new object[] { "Dot", Db, 1 }, new object[] { arrow.Name, arrow.Database, arrow.Cast<ObjectId>().Count() });
 			Assert.False(dict.Contains("Other"));
+			Assert.Equal(2.0, Open<MLeaderStyle>(tr, dict.GetAt("Plain")).ArrowSize);
 		}
 
 		[Fact]
