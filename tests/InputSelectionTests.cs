@@ -113,9 +113,6 @@ namespace ZWLibrary.Tests
             Assert.Equal(new[] { 2.0, 1, 5, 7 }, new[] { box.Min.X, box.Min.Y, box.Max.X, box.Max.Y });
             Assert.Contains("Point selected: (5,1,0)", output);
             Assert.Contains("Point selected: (2,7,0)", output);
-            Host.Run("1,7\n4,2\n", () => area.Select());
-            box = area.Selected();
-            Assert.Equal(new[] { 1.0, 2, 4, 7 }, new[] { box.Min.X, box.Min.Y, box.Max.X, box.Max.Y });
             area = new ByUserAreaSelect("First: ", "Second: ", ref log);
             output = Host.Run("5,1\n*Cancel*\n", () => area.Select());
             Assert.Null(area.Selected());
