@@ -115,7 +115,6 @@ namespace ZWLibrary
 					BlockTable bt = (BlockTable)tr.GetObject(sourceDb.BlockTableId, OpenMode.ForWrite);
 					if (!bt.Has(BlockName))
 					{
-						tr.Dispose();
 						return ErrorStatus.KeyNotFound;
 					}
 					var name = bt[BlockName];

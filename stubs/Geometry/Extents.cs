@@ -14,8 +14,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         {
             if (a.X > b.X || a.Y > b.Y || a.Z > b.Z) throw new Runtime.Exception(Runtime.ErrorStatus.InvalidExtents);
             _set = true;
-            _min = new Point3d(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z));
-            _max = new Point3d(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z));
+            _min = a;
+            _max = b;
         }
 
         public Point3d MinPoint => _set ? _min : Nan;
